@@ -1,0 +1,11 @@
+namespace Net.Tortevik.Destination.FTP
+{
+    public class SftpAuthType
+    {
+        #region Constructors and Destructors
+        public SftpAuthType()
+        {
+        }
+        #endregion
+    }
+}
