@@ -9,7 +9,6 @@ using NLog;
 using Net.Tortevik.Destination.Resources;
 using System.Text;
 using System.Text.RegularExpressions;
-using Net.Tortevik.Destination.Interfaces;
 
 #endregion
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Net.Tortevik.Destination.Core;
 using Net.Tortevik.Destination.License;
+using LicenseProvider = Net.Tortevik.Destination.License.LicenseProvider;
 
 namespace Net.Tortevik.Destination.FTP
 {

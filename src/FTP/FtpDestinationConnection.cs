@@ -7,6 +7,7 @@ using Net.Tortevik.Destination.Core;
 using Net.Tortevik.Destination.Utils;
 using Renci.SshNet;
 using Renci.SshNet.Common;
+using FileType = Dart.PowerTCP.Ftp.FileType;
 
 namespace Net.Tortevik.Destination.FTP
 {

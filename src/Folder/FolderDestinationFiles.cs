@@ -65,7 +65,7 @@ namespace Net.Tortevik.Destination.Folder
         /// </summary>
         protected override char[] DoGetPathSeparator()
         {
-            return new[] { '\\' };
+            return new[] { System.IO.Path.DirectorySeparatorChar };
         }
 
         /// <summary>
