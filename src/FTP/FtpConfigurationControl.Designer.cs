@@ -83,7 +83,8 @@ namespace Net.Tortevik.Destination.FTP
 			this.tableLayoutPanel1.Controls.Add(this.dataConnectionLabel, 0, 6);
 			this.tableLayoutPanel1.Controls.Add(this.dataConnectionComboBox, 1, 6);
 			this.tableLayoutPanel1.Controls.Add(this.hostIcon, 2, 1);
-			this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tableLayoutPanel1.AutoSize = true;
+			this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Top;
 			this.tableLayoutPanel1.Name = "tableLayoutPanel1";
 			this.tableLayoutPanel1.RowCount = 7;
 			this.tableLayoutPanel1.TabIndex = 0;

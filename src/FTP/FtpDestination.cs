@@ -92,8 +92,8 @@ namespace Net.Tortevik.Destination.FTP
             base.OnConfigurationChanged(configuration);
             if (configuration != null)
             {
-                configuration.PropertyChanged += OnConfigurationPropertyChanged;
                 Text = EvaluateText();
+                configuration.PropertyChanged += OnConfigurationPropertyChanged;
             }
         }
 

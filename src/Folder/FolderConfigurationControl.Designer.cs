@@ -54,7 +54,8 @@ namespace Net.Tortevik.Destination.Folder
 			this.tableLayoutPanel1.Controls.Add(this.userNameTextBox, 1, 1);
 			this.tableLayoutPanel1.Controls.Add(this.passwordLabel, 0, 2);
 			this.tableLayoutPanel1.Controls.Add(this.passwordTextBox, 1, 2);
-			this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tableLayoutPanel1.AutoSize = true;
+			this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Top;
 			this.tableLayoutPanel1.Name = "tableLayoutPanel1";
 			this.tableLayoutPanel1.RowCount = 3;
 			this.tableLayoutPanel1.TabIndex = 0;

@@ -140,11 +140,11 @@ namespace Net.Tortevik.Destination.Tests
 
     public class SftpTests
     {
-        private static IBackupDestination CreateDestination() =>
+        private static IBackupDestination CreateDestination(string uri = null) =>
             new FtpDestinationConfiguration
             {
                 Protocol = FtpProtocol.Sftp,
-                Uri = TestServers.Host,
+                Uri = uri ?? TestServers.Host,
                 Port = TestServers.SftpPort,
                 Path = TestServers.Folder,
                 UserName = TestServers.User,
@@ -155,7 +155,9 @@ namespace Net.Tortevik.Destination.Tests
         [Fact]
         public void FilesRoundTrip()
         {
-            var destination = CreateDestination();
+            var destination = CreateDestination(string.Empty);
+            Assert.Equal("Not set", destination.Text);
+            ((FtpDestinationConfiguration)destination.Configuration).Uri = TestServers.Host;
             Assert.Equal(string.Format("SFTP:{0}:{1}/{2}", TestServers.Host, TestServers.SftpPort, TestServers.Folder), destination.Text);
             FtpTests.RoundTrip(destination);
         }
