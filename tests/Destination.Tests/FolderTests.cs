@@ -69,6 +69,28 @@ namespace Net.Tortevik.Destination.Tests
         }
 
         [Fact]
+        public void AsyncTestIsCancelledWhileItRuns()
+        {
+            var destination = CreateDestination(TestFiles.NewFolder());
+            var test = destination.Test;
+            var cancelled = new System.Threading.ManualResetEventSlim();
+            bool? cancelAccepted = null, busy = null;
+            bool succeeded = false;
+            test.TestSuccess += (sender, e) => succeeded = true;
+            test.TestCancelled += (sender, e) => cancelled.Set();
+            destination.Connection.OnConnected += (sender, e) => { busy = test.IsBusy; cancelAccepted = test.CancelTest(); };
+
+            test.TestAsync();
+
+            Assert.True(cancelled.Wait(10000));
+            Assert.True(busy);
+            Assert.True(cancelAccepted);
+            Assert.False(succeeded);
+            Assert.False(test.IsBusy);
+            Assert.False(test.CancelTest());
+        }
+
+        [Fact]
         public void ConsistencyFollowsThePath()
         {
             var destination = CreateDestination(string.Empty);
