@@ -29,8 +29,11 @@ home=$(getent passwd "$user" | cut -d: -f6)
 mkdir -p "$home/$DESTINATION_TEST_FOLDER"
 chown "$user:" "$home/$DESTINATION_TEST_FOLDER"
 
-openssl req -x509 -nodes -newkey rsa:2048 -days 2 -subj /CN=localhost \
+openssl req -x509 -nodes -newkey rsa:2048 -days 2 -subj "/CN=$DESTINATION_TEST_HOST" \
     -keyout "$work/ftp.key" -out "$work/ftp.crt" 2>/dev/null
+# The FTP destination accepts only a certificate that the platform trusts: Mono's store of this run trusts the servers' one.
+export XDG_CONFIG_HOME=$work/config
+cert-sync --user "$work/ftp.crt" >/dev/null
 mkdir -p /var/run/vsftpd/empty
 ftp_config() { # port, implicit_ssl
     cat <<CONF

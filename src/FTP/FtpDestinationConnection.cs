@@ -1,5 +1,6 @@
 using NLog;
 using System;
+using System.Net.Security;
 using System.Text.RegularExpressions;
 using System.Web;
 using Dart.PowerTCP.Ftp;
@@ -198,7 +199,7 @@ namespace Net.Tortevik.Destination.FTP
 
         private void OnCertificateReceived(object sender, CertificateReceivedEventArgs e)
         {
-            e.Accept = true;
+            e.Accept = e.PolicyErrors == SslPolicyErrors.None;
         }
 
         private void OnTraceLog(object sender, SegmentEventArgs e)

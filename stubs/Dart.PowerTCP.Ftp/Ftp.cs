@@ -2,6 +2,7 @@
 // It holds only the members that the FTP destination calls and hands the real work on to FluentFTP.
 using System;
 using System.Linq;
+using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using FluentFTP;
 
@@ -19,8 +20,10 @@ namespace Dart.PowerTCP.Ftp
 
     public class CertificateReceivedEventArgs : EventArgs
     {
-        public CertificateReceivedEventArgs(X509Certificate certificate) { Certificate = certificate; }
+        public CertificateReceivedEventArgs(X509Certificate certificate, SslPolicyErrors policyErrors) { Certificate = certificate; PolicyErrors = policyErrors; }
         public X509Certificate Certificate { get; private set; }
+        /// <summary>What the platform's check of the certificate's chain and name found wrong.</summary>
+        public SslPolicyErrors PolicyErrors { get; private set; }
         public bool Accept { get; set; }
     }
 
@@ -153,7 +156,7 @@ namespace Dart.PowerTCP.Ftp
                         : new FtpClient(Server, "anonymous", "anonymous@", ServerPort, config, null);
                     client.ValidateCertificate += (control, e) =>
                     {
-                        var args = new CertificateReceivedEventArgs(e.Certificate);
+                        var args = new CertificateReceivedEventArgs(e.Certificate, e.PolicyErrors);
                         CertificateReceived?.Invoke(this, args);
                         e.Accept = args.Accept;
                     };
