@@ -279,11 +279,13 @@ namespace Net.Tortevik.Destination.Core {
                 var cp = destinationConfig.JobDescription.ExternalCommonPath;
                 var path = Path.Combine(Path.Combine(cp, destinationConfig.DestinationId.ToString()), key);
 
-                TaskTools.TryWithParentImpersonalization(() => {
-                    log.Trace("{0}. Deleting the file... FilePath: \"{1}\"; UserDomainName: \"{2}\"; UserName: \"{3}\"", "DeleteExternalCommonData", path, Environment.UserDomainName, Environment.UserName);
-                    File.Delete(path);
-                    log.Trace("{0}. The file has deleted. FilePath: \"{1}\"", "DeleteExternalCommonData", path);
-                }, typeof(Exception));
+                lock (string.Intern(destinationConfig.DestinationId.ToString())) {
+                    TaskTools.TryWithParentImpersonalization(() => {
+                        log.Trace("{0}. Deleting the file... FilePath: \"{1}\"; UserDomainName: \"{2}\"; UserName: \"{3}\"", "DeleteExternalCommonData", path, Environment.UserDomainName, Environment.UserName);
+                        File.Delete(path);
+                        log.Trace("{0}. The file has deleted. FilePath: \"{1}\"", "DeleteExternalCommonData", path);
+                    }, typeof(Exception));
+                }
             } catch (Exception x) {
                 log.ErrorException("DeleteExternalCommonData", x);
             }

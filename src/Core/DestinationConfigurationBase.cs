@@ -191,6 +191,7 @@ namespace Net.Tortevik.Destination.Core {
 
             configuration.KeepInfo = KeepInfo != null ? (IBackupKeepInfo)KeepInfo.Clone() : null;
             configuration.JobDescription = JobDescription;
+            configuration.CheckSizeAfterUploading = CheckSizeAfterUploading;
         }
         #endregion
 

@@ -18,13 +18,13 @@ namespace Net.Tortevik.Destination.Core {
                             Thread.Sleep(250);
                         var destinationTextToLog = destinationFiles != null ? destinationFiles.GetDestinationTextToLog(destination.Text) : destination.Text;
                         logger.LogInfo(string.Format("Connecting to {0}", destinationTextToLog));
-                        DestinationActions.AttemptAction(OpenConnection, Attempts, Destination);
                         RaiseOnConnecting(EventArgs.Empty);
+                        DestinationActions.AttemptAction(OpenConnection, Attempts, Destination);
                     } else {
                         var destinationTextToLog = destinationFiles != null ? destinationFiles.GetDestinationTextToLog(destination.Text) : destination.Text;
                         logger.LogInfo(string.Format("Disconnecting from {0}", destinationTextToLog));
-                        DestinationActions.AttemptAction(CloseConnection, Attempts, Destination);
                         RaiseOnDisconnecting(EventArgs.Empty);
+                        DestinationActions.AttemptAction(CloseConnection, Attempts, Destination);
                     }
 
                     _isActive = value;

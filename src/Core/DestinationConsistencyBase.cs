@@ -50,6 +50,10 @@ namespace Net.Tortevik.Destination.Core {
             ConsistencyCheckComplete?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Runs the check in the background. ConsistencyCheckComplete then gets the worker's RunWorkerCompletedEventArgs:
+        /// its Error and Cancelled tell a check that failed or was cancelled.
+        /// </summary>
         public void CheckConsistencyAsync() {
             var worker = new BackgroundWorker { WorkerSupportsCancellation = true };
             worker.DoWork += (sender, e) => {
@@ -58,7 +62,7 @@ namespace Net.Tortevik.Destination.Core {
             };
             worker.RunWorkerCompleted += (sender, e) => {
                 _isBusy = false;
-                ConsistencyCheckComplete?.Invoke(this, EventArgs.Empty);
+                ConsistencyCheckComplete?.Invoke(this, e);
             };
             _worker = worker;
             _isBusy = true;

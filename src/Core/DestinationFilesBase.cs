@@ -762,7 +762,7 @@ namespace Net.Tortevik.Destination.Core
             }
             else
             {
-                var regex = new Regex("^" + fileMask.Replace(".", "[.]").Replace("*", ".*").Replace("?", ".") + "$",
+                var regex = new Regex("^" + Regex.Escape(fileMask).Replace(@"\*", ".*").Replace(@"\?", ".") + "$",
                                       RegexOptions.IgnoreCase);
                 ret = regex.IsMatch(fileName);
             }

@@ -77,6 +77,10 @@ namespace Net.Tortevik.Destination.FTP
             (configuration as FtpDestinationConfiguration).UseControlAddressForPassive = UseControlAddressForPassive;
             (configuration as FtpDestinationConfiguration).TempFileExtension = TempFileExtension;
             (configuration as FtpDestinationConfiguration).UseTempUpload = UseTempUpload;
+            (configuration as FtpDestinationConfiguration).MaxTransferRate = MaxTransferRate;
+            (configuration as FtpDestinationConfiguration).BufferSize = BufferSize;
+            (configuration as FtpDestinationConfiguration).MaxFileSize = MaxFileSize;
+            (configuration as FtpDestinationConfiguration).Timeout = Timeout;
         }
         #endregion
 
@@ -109,7 +113,7 @@ namespace Net.Tortevik.Destination.FTP
                 if (System.Uri.IsWellFormedUriString(Uri, UriKind.Absolute))
                 {
                     var uri = new System.Uri(Uri);
-                    port = uri.Port == 0 ? GetDefaultPortNumber(Protocol) : uri.Port;
+                    port = uri.Port <= 0 ? GetDefaultPortNumber(Protocol) : uri.Port;
                 }
                 else
                 {
@@ -344,7 +348,7 @@ namespace Net.Tortevik.Destination.FTP
             }
         }
 
-        public static readonly Regex RexHost = new Regex(@"^(\d{1,3}(\.\d{1,3}){3})|((\w|-)+(\.(\w|-)+)*\.\w{2,})$");
+        public static readonly Regex RexHost = new Regex(@"^((\d{1,3}(\.\d{1,3}){3})|((\w|-)+(\.(\w|-)+)*\.\w{2,}))$");
 
         [XmlAttribute(@"MaxFileSize")]
         public long? MaxFileSize

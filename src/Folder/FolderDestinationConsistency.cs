@@ -54,9 +54,9 @@ namespace Net.Tortevik.Destination.Folder
             {
                 return new DriveInfo(Path.GetPathRoot(Path.GetFullPath(path))).DriveType == DriveType.Network;
             }
-            catch (ArgumentException)
+            catch (Exception x) when (x is ArgumentException || x is NotSupportedException || x is PathTooLongException)
             {
-                // a UNC path has no drive
+                // a UNC path has no drive, nor has a path that is not valid
                 return false;
             }
         }

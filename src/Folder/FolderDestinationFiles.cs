@@ -334,7 +334,7 @@ namespace Net.Tortevik.Destination.Folder
         /// <returns><see langword="true"/>, если файл загружался корректно.</returns>
         protected override bool DoVerifyFile(FileInfo localFile, string remotePath, out string message)
         {
-            bool result = true;
+            bool result = false;
             message = String.Empty;
 
             Logger log = Log;

@@ -147,7 +147,6 @@ namespace Net.Tortevik.Destination.Tasks {
 						resData.Result = res;
 						break;
 					} catch (Exception) {
-						n++;
 						if (n > 4) {
 							throw;
 						}

@@ -37,9 +37,12 @@ namespace Net.Tortevik.Destination.Tests
         [Fact]
         public void FtpControlShowsAndUpdatesTheConfiguration()
         {
-            var configuration = new FtpDestinationConfiguration { Protocol = FtpProtocol.Sftp, Uri = "host", Port = 2222, Path = "backups", UserName = "user", Password = "secret", DataConnection = FtpDataConnection.Active };
+            var configuration = new FtpDestinationConfiguration { Protocol = FtpProtocol.Sftp, Uri = "host", Port = 2222, Path = "backups", UserName = "user", Password = "secret", DataConnection = FtpDataConnection.Active,
+                MaxTransferRate = 1000, BufferSize = 4096, MaxFileSize = 2048, Timeout = 5000, CheckSizeAfterUploading = false };
             var control = configuration.GetConfigurationControl();
             ((IConfigurationControl)control).Configuration = configuration;
+            var tested = (FtpDestinationConfiguration)((IConfigurationControl)control).Destination.Configuration;
+            Assert.Equal(new object[] { 1000, 4096u, 2048L, 5000, false }, new object[] { tested.MaxTransferRate, tested.BufferSize, tested.MaxFileSize, tested.Timeout, tested.CheckSizeAfterUploading });
 
             Assert.Equal("SFTP", Field<ComboBox>(control, "protocolComboBox").Text);
             Assert.Equal("host", Field<TextBox>(control, "hostTextBox").Text);
@@ -72,6 +75,20 @@ namespace Net.Tortevik.Destination.Tests
             }
         }
 
+        /// <summary>
+        /// Clicks Cancel as soon as the dialog has started its test.
+        /// </summary>
+        private class CancelledTestProgressForm : TestProgressForm
+        {
+            public IDestinationTest StartedTest => Test;
+
+            protected override void OnShown(EventArgs e)
+            {
+                base.OnShown(e);
+                Field<Button>(this, "cancelButton").PerformClick();
+            }
+        }
+
         [Fact]
         public void TestProgressFormReportsTheTest()
         {
@@ -94,6 +111,24 @@ namespace Net.Tortevik.Destination.Tests
             Assert.False(result.Success);
             Assert.NotNull(error);
             Assert.StartsWith(error.Message + Environment.NewLine + error.InnerException.Message, result.Message);
+
+            // Cancel while the test runs: a file stands where its folder goes, until the dialog is closed
+            file = TestFiles.NewFile(TestFiles.NewFolder(), "file", 1);
+            destination = new FolderDestinationConfiguration { Path = Path.Combine(file.FullName, "folder"), JobDescription = new TestJobDescription() }.CreateDestination();
+            using (var form = new CancelledTestProgressForm { Destination = destination })
+            {
+                form.ShowDialog();
+                file.Delete();
+                bool cancelled = false;
+                form.StartedTest.TestCancelled += (sender, e) => cancelled = true;
+                for (int i = 0; i < 1000 && form.StartedTest.IsBusy; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Assert.True(cancelled);
+                Assert.Null(form.Result);
+            }
         }
 
         [Fact]

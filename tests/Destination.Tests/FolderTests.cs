@@ -35,7 +35,9 @@ namespace Net.Tortevik.Destination.Tests
             Assert.Equal(new[] { "a.bak", "b.bak" }, files.Search("daily", "*.bak").Select(x => x.Name).OrderBy(x => x));
             Assert.True(files.IsFileExists("daily/b.bak"));
             Assert.True(files.VerifyFile(new FileInfo(Path.Combine(local, "b.bak")), "daily/b.bak", out _));
-            Assert.False(files.VerifyFile(new FileInfo(Path.Combine(local, "a.bak")), "daily/b.bak", out string message));
+            // a copy that can't be read at first is checked again, and its size still counts
+            System.Threading.Tasks.Task.Delay(300).ContinueWith(x => TestFiles.NewFile(Path.Combine(path, "daily"), "late.bak", 20));
+            Assert.False(files.VerifyFile(new FileInfo(Path.Combine(local, "a.bak")), "daily/late.bak", out string message));
             Assert.Contains("20", message);
 
             files.DeleteFile("daily/b.bak");
@@ -112,11 +114,20 @@ namespace Net.Tortevik.Destination.Tests
 
             Directory.CreateDirectory(path);
             var complete = new System.Threading.ManualResetEventSlim();
-            consistency.ConsistencyCheckComplete += (sender, e) => complete.Set();
+            System.ComponentModel.AsyncCompletedEventArgs completion = null;
+            consistency.ConsistencyCheckComplete += (sender, e) => { completion = e as System.ComponentModel.AsyncCompletedEventArgs; complete.Set(); };
             consistency.CheckConsistencyAsync();
             Assert.True(complete.Wait(10000));
             Assert.Empty(consistency.Messages);
             Assert.Equal(new[] { "+path", "-path", "+notexists", "-notexists" }, changes);
+            Assert.False(completion.Cancelled);
+
+            complete.Reset();
+            consistency.ConsistencyChanged += (sender, e) => consistency.CancelConsistencyCheck();
+            Directory.Delete(path);
+            consistency.CheckConsistencyAsync();
+            Assert.True(complete.Wait(10000));
+            Assert.True(completion.Cancelled);
         }
 
         private class TestCleanupHandler : ICleanupHandler

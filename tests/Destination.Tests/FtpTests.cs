@@ -135,6 +135,27 @@ namespace Net.Tortevik.Destination.Tests
             var empty = new FtpDestinationConfiguration { JobDescription = new TestJobDescription() }.CreateDestination();
             empty.Consistency.CheckConsistency();
             Assert.Equal(new[] { "uri", "user" }, empty.Consistency.Messages.Select(x => x.Code).OrderBy(x => x));
+
+            // without its job description the check fails, and the async check tells so
+            var withoutJob = new FtpDestinationConfiguration().CreateDestination();
+            var completed = new System.Threading.ManualResetEventSlim();
+            Exception error = null;
+            withoutJob.Consistency.ConsistencyCheckComplete += (sender, e) => { error = (e as System.ComponentModel.AsyncCompletedEventArgs)?.Error; completed.Set(); };
+            withoutJob.Consistency.CheckConsistencyAsync();
+            Assert.True(completed.Wait(10000));
+            Assert.IsType<NullReferenceException>(error);
+        }
+
+        [Fact]
+        public void CertificateForAnotherHostIsRefused()
+        {
+            // the test servers' certificate names TestServers.Host only
+            var configuration = CreateConfiguration(FtpProtocol.SslExplicit, TestServers.FtpPort, TestServers.Folder);
+            configuration.Uri = string.Format("ftp://localhost:{0}/{1}", TestServers.FtpPort, TestServers.Folder);
+
+            var error = Assert.Throws<DestinationException>(() => configuration.CreateDestination().Connection.IsActive = true);
+
+            Assert.IsType<System.Security.Authentication.AuthenticationException>(error.InnerException);
         }
     }
 

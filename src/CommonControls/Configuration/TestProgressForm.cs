@@ -21,9 +21,9 @@ namespace Net.Tortevik.Destination.CommonControls.Configuration
 		
 		void CancelButtonClick(object sender, EventArgs e)
 		{
-			IBackupDestination destination = Destination;
-			if(destination != null){
-				destination.Test.CancelTest();
+			IDestinationTest test = Test;
+			if(test != null){
+				test.CancelTest();
 				progressLabel.Text = Strings.TestCancellingText;
 			}
 			Close();
