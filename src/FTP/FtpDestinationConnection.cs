@@ -104,14 +104,14 @@ namespace Net.Tortevik.Destination.FTP
             {
                 Logger.ErrorException(string.Format(@"{0}. Failed to initialize FTP connection. (ProtocolException)", "InitializeFtp"), ex);
                 var message = HidePassword(ExceptionTool.GetFullMessage(ex));
-                throw new DestinationException(3001, 
+                throw new DestinationException(MessageCodes.InitializationError, 
                     message,
                     !ex.Message.Contains("Response: 550"));
             }
             catch (Exception e)
             {
                 Logger.ErrorException(string.Format(@"{0}. Failed to initialize FTP connection", "InitializeFtp"), e);
-                throw new DestinationException(3001, LocalStrings.FtpDestinationExceptionMessage, e, true);
+                throw new DestinationException(MessageCodes.InitializationError, LocalStrings.FtpDestinationExceptionMessage, e, true);
             }
         }
 
@@ -138,7 +138,7 @@ namespace Net.Tortevik.Destination.FTP
             catch (Exception e)
             {
                 Logger.ErrorException(String.Format(@"{0}. Failed to initialize SFTP", "InitializeSftp"), e);
-                throw new DestinationException(3001, LocalStrings.FtpDestinationExceptionMessage, e, true);
+                throw new DestinationException(MessageCodes.InitializationError, LocalStrings.FtpDestinationExceptionMessage, e, true);
             }
         }
 
@@ -154,7 +154,7 @@ namespace Net.Tortevik.Destination.FTP
                     }
                     catch (Exception x)
                     {
-                        Destination.Logger.LogWarning(new DestinationException(3002, LocalStrings.FtpDestinationExceptionMessage, x));
+                        Destination.Logger.LogWarning(new DestinationException(MessageCodes.FinalizationError, LocalStrings.FtpDestinationExceptionMessage, x));
                     }
                     finally
                     {
