@@ -65,22 +65,23 @@ namespace Net.Tortevik.Destination.FTP
         {
             base.CopyTo(configuration);
 
-            (configuration as FtpDestinationConfiguration).Uri = Uri;
-            (configuration as FtpDestinationConfiguration).Port = Port;
-            (configuration as FtpDestinationConfiguration).Path = Path;
-            (configuration as FtpDestinationConfiguration).UserName = UserName;
-            (configuration as FtpDestinationConfiguration).Password = Password;
-            (configuration as FtpDestinationConfiguration).DataConnection = DataConnection;
-            (configuration as FtpDestinationConfiguration).Protocol = Protocol;
-            (configuration as FtpDestinationConfiguration).TraceLog = TraceLog;
-            (configuration as FtpDestinationConfiguration).PartLength = PartLength;
-            (configuration as FtpDestinationConfiguration).UseControlAddressForPassive = UseControlAddressForPassive;
-            (configuration as FtpDestinationConfiguration).TempFileExtension = TempFileExtension;
-            (configuration as FtpDestinationConfiguration).UseTempUpload = UseTempUpload;
-            (configuration as FtpDestinationConfiguration).MaxTransferRate = MaxTransferRate;
-            (configuration as FtpDestinationConfiguration).BufferSize = BufferSize;
-            (configuration as FtpDestinationConfiguration).MaxFileSize = MaxFileSize;
-            (configuration as FtpDestinationConfiguration).Timeout = Timeout;
+            var target = configuration as FtpDestinationConfiguration;
+            target.Uri = Uri;
+            target.Port = Port;
+            target.Path = Path;
+            target.UserName = UserName;
+            target.Password = Password;
+            target.DataConnection = DataConnection;
+            target.Protocol = Protocol;
+            target.TraceLog = TraceLog;
+            target.PartLength = PartLength;
+            target.UseControlAddressForPassive = UseControlAddressForPassive;
+            target.TempFileExtension = TempFileExtension;
+            target.UseTempUpload = UseTempUpload;
+            target.MaxTransferRate = MaxTransferRate;
+            target.BufferSize = BufferSize;
+            target.MaxFileSize = MaxFileSize;
+            target.Timeout = Timeout;
         }
         #endregion
 

@@ -32,8 +32,8 @@ namespace Net.Tortevik.Destination.FTP
 
         protected override void OpenConnection()
         {
-            Logger.Debug(@"{0}. Uri: ""{1}""; Port: ""{2}""; Protocol: ""{3}""; Path: ""{4}""", @"OpenConnection", (Destination.Configuration as FtpDestinationConfiguration).Uri, (Destination.Configuration as FtpDestinationConfiguration).Port, (Destination.Configuration as FtpDestinationConfiguration).Protocol, (Destination.Configuration as FtpDestinationConfiguration).Path);
             var configuration = Destination.Configuration as FtpDestinationConfiguration;
+            Logger.Debug(@"{0}. Uri: ""{1}""; Port: ""{2}""; Protocol: ""{3}""; Path: ""{4}""", @"OpenConnection", configuration.Uri, configuration.Port, configuration.Protocol, configuration.Path);
             if (configuration.Protocol == FtpProtocol.Sftp)
             {
                 Logger.Trace(@"{0}. Initializing SFTP connection...", "OpenConnection");
@@ -267,7 +267,7 @@ namespace Net.Tortevik.Destination.FTP
 
         void SftpOnErrorOccurred(object sender, ExceptionEventArgs e)
         {
-            Logger.ErrorException(String.Format(@"{0}", "SftpOnErrorOccurred"), e.Exception);
+            Logger.ErrorException("SftpOnErrorOccurred", e.Exception);
         }
         #endregion
     }

@@ -110,9 +110,10 @@ namespace Net.Tortevik.Destination.Folder
         {
             base.CopyTo(configuration);
 
-            (configuration as FolderDestinationConfiguration).Path = Path;
-            (configuration as FolderDestinationConfiguration).UserName = UserName;
-            (configuration as FolderDestinationConfiguration).Password = Password;
+            var target = configuration as FolderDestinationConfiguration;
+            target.Path = Path;
+            target.UserName = UserName;
+            target.Password = Password;
         }
 
         #endregion
