@@ -188,11 +188,11 @@ namespace Net.Tortevik.Destination.Core
                 throw new ArgumentNullException("localFiles");
             }
 
-            FileInfo[] loucalFilesArr = localFiles.ToArray();
-            var uploadedFiles = new List<string>(loucalFilesArr.Length);
+            FileInfo[] localFilesArr = localFiles.ToArray();
+            var uploadedFiles = new List<string>(localFilesArr.Length);
             try
             {
-                foreach (var f in loucalFilesArr)
+                foreach (var f in localFilesArr)
                 {
                     this.UploadFile(f);
                     uploadedFiles.Add(f.Name);

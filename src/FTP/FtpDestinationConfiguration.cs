@@ -98,10 +98,10 @@ namespace Net.Tortevik.Destination.FTP
         private int? _partLength;
         public const int DefaultPartLength = 8 * 1024 * 1024; // 8Mb
         private bool _useControlAddressForPassive;
-        private string _tempFileExttension;
+        private string _tempFileExtension;
         private bool _useTempUpload;
         private int _maxTransferRate;
-        private uint? _bifferSize;
+        private uint? _bufferSize;
         private long? _maxFileSize;
         private int? _timeout;
         public const int DefaultTimeout = 60 * 1000; //one minute in milliseconds
@@ -296,12 +296,12 @@ namespace Net.Tortevik.Destination.FTP
         [XmlAttribute(@"TempFileExtension")]
         public string TempFileExtension
         {
-            get { return _tempFileExttension; }
+            get { return _tempFileExtension; }
             set
             {
-                if (_tempFileExttension != value)
+                if (_tempFileExtension != value)
                 {
-                    _tempFileExttension = value;
+                    _tempFileExtension = value;
                     RaisePropertyChanged("TempFileExtension");
                 }
             }
@@ -338,12 +338,12 @@ namespace Net.Tortevik.Destination.FTP
         [XmlAttribute(@"BufferSize")]
         public uint? BufferSize
         {
-            get { return _bifferSize; }
+            get { return _bufferSize; }
             set
             {
-                if (_bifferSize != value)
+                if (_bufferSize != value)
                 {
-                    _bifferSize = value;
+                    _bufferSize = value;
                     RaisePropertyChanged("BufferSize");
                 }
             }

@@ -33,7 +33,7 @@ namespace Net.Tortevik.Destination.FTP {
                 return;
 
             AssertConsistency(!string.IsNullOrEmpty(configuration.Uri), EmptyUriMessage);
-            AssertConsistency(!string.IsNullOrEmpty(configuration.UserName), EmptyUserName);
+            AssertConsistency(!string.IsNullOrEmpty(configuration.UserName), EmptyUserNameMessage);
             
             int licenseLevel = Destination.Configuration.JobDescription.LicenseLevel;
             bool trialVersion = Destination.Configuration.JobDescription.ExecutionMode == ApplicationExecutionMode.Trial;
@@ -74,7 +74,7 @@ namespace Net.Tortevik.Destination.FTP {
             }
         }
 
-        public static IConsistencyMessage EmptyUserName
+        public static IConsistencyMessage EmptyUserNameMessage
         {
             get
             {

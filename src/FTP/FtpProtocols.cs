@@ -5,7 +5,7 @@ namespace Net.Tortevik.Destination.FTP
 
     public static class FtpProtocols
     {
-        private static readonly object SynRoot = new object();
+        private static readonly object SyncRoot = new object();
 
         private static volatile List<KeyValuePair<FtpProtocol, string>> _protocols;
 
@@ -18,7 +18,7 @@ namespace Net.Tortevik.Destination.FTP
             {
                 if (_protocols == null)
                 {
-                    lock (SynRoot)
+                    lock (SyncRoot)
                     {
                         if (_protocols == null)
                         {

@@ -57,13 +57,13 @@ namespace Net.Tortevik.Destination.Folder
             Logger log = Log;
             FolderDestinationConfiguration configuration = GetConfiguration();
             
-            log.Debug("{0}. Connecting to the Folder destination. Path: \"{1}\"; CurrentUser: \"{2}\"; CurrentDomain: \"{3}\"", "CloseConnection", configuration.Path, Environment.UserName, Environment.UserDomainName);
+            log.Debug("{0}. Connecting to the Folder destination. Path: \"{1}\"; CurrentUser: \"{2}\"; CurrentDomain: \"{3}\"", "OpenConnection", configuration.Path, Environment.UserName, Environment.UserDomainName);
             bool isNetworkFolder = configuration.IsNetworkFolder;
             if (configuration.IsNetworkFolder)
             {
                 if (!String.IsNullOrEmpty(configuration.UserName) || !String.IsNullOrEmpty(configuration.Password))
                 {
-                    log.Trace("{0}. IsNetworkFolder: \"{1}\"; UserName: \"{2}\"; PasswordLen: \"{3}\"", "CloseConnection", isNetworkFolder, configuration.UserName, configuration.Password?.Length ?? 0);
+                    log.Trace("{0}. IsNetworkFolder: \"{1}\"; UserName: \"{2}\"; PasswordLen: \"{3}\"", "OpenConnection", isNetworkFolder, configuration.UserName, configuration.Password?.Length ?? 0);
 
                     try
                     {
@@ -78,12 +78,12 @@ namespace Net.Tortevik.Destination.Folder
                             Persistent = false
                         };
 
-                        log.Trace("{0}. Connecting to the network shared folder. ShareName: \"{1}\"; UserName: \"{2}\"", "CloseConnection", _drive2.ShareName, configuration.UserName);
+                        log.Trace("{0}. Connecting to the network shared folder. ShareName: \"{1}\"; UserName: \"{2}\"", "OpenConnection", _drive2.ShareName, configuration.UserName);
                         _drive2.MapDrive(configuration.UserName, configuration.Password);
                     }
                     catch (Exception ex)
                     {
-                        log.ErrorException(String.Format("{0}. Failed to connect to a network shared folder", "CloseConnection"), ex);
+                        log.ErrorException(String.Format("{0}. Failed to connect to a network shared folder", "OpenConnection"), ex);
                         
                         throw new DestinationException(MessageCodes.InitializationError, LocalStrings.DestinationConnectionExceptionMessage, ex);
                     }
@@ -92,14 +92,14 @@ namespace Net.Tortevik.Destination.Folder
 
             if (!System.IO.Directory.Exists(configuration.Path))
             {
-                log.Trace("{0}. Creating the destination folder: \"{1}\"", "CloseConnection", configuration.Path);
+                log.Trace("{0}. Creating the destination folder: \"{1}\"", "OpenConnection", configuration.Path);
                 try
                 {
                     System.IO.Directory.CreateDirectory(configuration.Path);
                 }
                 catch (Exception ex)
                 {
-                    log.ErrorException(String.Format("{0}. Failed to create the folder", "CloseConnection"), ex);
+                    log.ErrorException(String.Format("{0}. Failed to create the folder", "OpenConnection"), ex);
                     
                     throw;
                 }
